@@ -1,4 +1,4 @@
-// Stand-in for the browser plug-in: starts the application, shows its page as text and turns typed lines into clicks.
+// Stand-in for the browser plug-in: starts the application, shows its page as text and turns typed lines into clicks and drags.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,6 +8,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Telerik.Windows.Controls;
+using Telerik.Windows.Controls.DragDrop;
+using Telerik.Windows.Controls.TreeView;
 using TreeViewDragDropImprovements;
 
 public class Host
@@ -69,6 +71,11 @@ public class Host
 	private string Gesture(string line)
 	{
 		var tab = Regex.Match(line, @"^tab (\d+)$");
+		var drag = Regex.Match(line, @"^drag (leftTreeView|listBox|rightTreeView): (.+) -> (leftTreeView|listBox|rightTreeView)(?:: (.+?)(?: (before|after|inside))?)?$");
+		if (drag.Success)
+		{
+			return this.Drag(drag.Groups);
+		}
 		if (!tab.Success)
 		{
 			return "Not a gesture: " + line + "\n";
@@ -80,6 +87,40 @@ public class Host
 		}
 		this.Tabs.SelectedItem = this.Tabs.Items[number - 1];
 		return null;
+	}
+
+	// Selects the items in the source, sets where the pointer is over the target and drags.
+	private string Drag(GroupCollection groups)
+	{
+		var source = (ItemsControl)this.Page.FindName(groups[1].Value);
+		var destination = (ItemsControl)this.Page.FindName(groups[3].Value);
+		var items = groups[2].Value.Split(", ").Select(text => Find(source, text)).ToList();
+		var target = groups[4].Success ? Find(destination, groups[4].Value) : null;
+		if (items.Contains(null) || groups[4].Success && target == null)
+		{
+			return "Nothing is named so there.\n";
+		}
+		var selected = source is RadTreeView tree ? tree.SelectedItems : ((ListBox)source).SelectedItems;
+		selected.Clear();
+		items.ForEach(item => selected.Add(item));
+		var container = target == null ? destination : Container(destination, target);
+		if (container is RadTreeViewItem treeViewItem)
+		{
+			treeViewItem.DropPosition = Enum.Parse<DropPosition>(groups[5].Success ? groups[5].Value : "inside", true);
+		}
+		var cue = RadDragAndDropManager.DoDragDrop(Container(source, items[0]), container).DragCue as TreeViewDragCue;
+		return cue == null ? "No drag.\n" : "Cue: IsDropPossible=" + cue.IsDropPossible + ", DragActionContent=" + cue.DragActionContent + "\n";
+	}
+
+	// A list makes no containers: a drop on its item lands on the list.
+	private static FrameworkElement Container(ItemsControl view, object item)
+	{
+		return view.ItemContainerGenerator.ContainerFromItem(item) ?? view;
+	}
+
+	private static object Find(ItemsControl view, string text)
+	{
+		return Walk(view.ItemTemplate, view.Items, 0).FirstOrDefault(node => node.Text == text).Item;
 	}
 
 	private static IEnumerable<(object Item, string Text, int Depth)> Walk(DataTemplate template, IEnumerable items, int depth)

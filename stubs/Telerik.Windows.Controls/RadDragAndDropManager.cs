@@ -93,5 +93,52 @@ namespace Telerik.Windows.Controls.DragDrop
 		{
 			return new object();
 		}
+
+		// The mouse's gesture: a drag from source, released over destination.
+		public static DragDropOptions DoDragDrop(FrameworkElement source, FrameworkElement destination)
+		{
+			var options = new DragDropOptions { Source = source, Status = DragStatus.DragQuery };
+			if (!IsAllowed(allowDrag, source) || !Query(source, DragQueryEvent, options))
+			{
+				return options;
+			}
+			options.Destination = destination;
+			options.Status = DragStatus.DropDestinationQuery;
+			var possible = IsAllowed(allowDrop, destination) && Query(destination, DropQueryEvent, options);
+			if (possible)
+			{
+				options.Status = DragStatus.DropSourceQuery;
+				possible = Query(source, DragQueryEvent, options);
+			}
+			Inform(destination, DropInfoEvent, options, possible ? DragStatus.DropPossible : DragStatus.DropImpossible);
+			if (possible)
+			{
+				Inform(destination, DropInfoEvent, options, DragStatus.DropComplete);
+				Inform(source, DragInfoEvent, options, DragStatus.DragComplete);
+			}
+			return options;
+		}
+
+		private static bool IsAllowed(Dictionary<UIElement, bool> allowed, FrameworkElement element)
+		{
+			while (element != null && !allowed.GetValueOrDefault(element))
+			{
+				element = element.Parent;
+			}
+			return element != null;
+		}
+
+		private static bool Query(FrameworkElement element, RoutedEvent routedEvent, DragDropOptions options)
+		{
+			var args = new DragDropQueryEventArgs { Options = options };
+			element.RaiseEvent(routedEvent, args);
+			return args.QueryResult == true;
+		}
+
+		private static void Inform(FrameworkElement element, RoutedEvent routedEvent, DragDropOptions options, DragStatus status)
+		{
+			options.Status = status;
+			element.RaiseEvent(routedEvent, new DragDropEventArgs { Options = options });
+		}
 	}
 }

@@ -71,6 +71,15 @@ namespace Telerik.Windows.Controls
 	{
 		private readonly Dictionary<object, RadTreeViewItem> containers = new Dictionary<object, RadTreeViewItem>();
 
+		// Added first, so these run before the page's own handlers.
+		public RadTreeView()
+		{
+			RadDragAndDropManager.AddDragQueryHandler(this, this.OnDragQuery);
+			RadDragAndDropManager.AddDropQueryHandler(this, this.OnDropQuery);
+			RadDragAndDropManager.AddDropInfoHandler(this, this.OnDropInfo);
+			this.AddHandler(RadDragAndDropManager.DragInfoEvent, new EventHandler<DragDropEventArgs>(this.OnDragInfo), false);
+		}
+
 		public event EventHandler<RadTreeViewDragEndedEventArgs> PreviewDragEnded;
 
 		public bool IsDragDropEnabled
@@ -100,6 +109,81 @@ namespace Telerik.Windows.Controls
 			}
 			container.Parent = parent == this ? this : this.ContainerFromItem(parent);
 			return container;
+		}
+
+		// Drags the selected items, or the dragged item alone when it is not selected.
+		private void OnDragQuery(object sender, DragDropQueryEventArgs e)
+		{
+			if (e.Options.Status == DragStatus.DragQuery)
+			{
+				var item = ((RadTreeViewItem)e.Options.Source).Item;
+				var payload = this.SelectedItems.Contains(item) ? this.SelectedItems.Cast<object>().ToList() : new List<object> { item };
+				var cue = new TreeViewDragCue { ItemTemplate = this.ItemTemplate };
+				cue.SetSafeItemsSource(payload);
+				e.Options.Payload = payload;
+				e.Options.DragCue = cue;
+			}
+			e.QueryResult = true;
+			e.Handled = true;
+		}
+
+		private void OnDropQuery(object sender, DragDropQueryEventArgs e)
+		{
+			e.QueryResult = !(e.Options.Destination is RadTreeViewItem target) || target.IsDropPossible((IEnumerable)e.Options.Payload);
+			e.Handled = true;
+		}
+
+		// Left unhandled, so the page's own DropInfo handlers still run.
+		private void OnDropInfo(object sender, DragDropEventArgs e)
+		{
+			var options = e.Options;
+			var target = options.Destination as RadTreeViewItem;
+			if (options.Status != DragStatus.DropComplete)
+			{
+				((TreeViewDragCue)options.DragCue).IsDropPossible = options.Status == DragStatus.DropPossible;
+			}
+			else if (!this.IsPreviewHandled(target))
+			{
+				var payload = (IList)options.Payload;
+				if ((options.Source as RadTreeViewItem)?.ParentTreeView == this)
+				{
+					this.Remove(payload);
+				}
+				// Read again: a PreviewDragEnded handler may have changed it.
+				var position = target == null ? DropPosition.Inside : target.DropPosition;
+				var parent = target == null ? this : position == DropPosition.Inside ? target.Item : this.ParentOf(target.Item, this);
+				var collection = this.Children(parent);
+				var index = position == DropPosition.Inside ? collection.Count : collection.IndexOf(target.Item) + (position == DropPosition.After ? 1 : 0);
+				foreach (var item in payload)
+				{
+					collection.Insert(index++, item);
+				}
+			}
+		}
+
+		// The drag from this tree ended: unless the drop landed in this tree, its items leave it.
+		private void OnDragInfo(object sender, DragDropEventArgs e)
+		{
+			var target = e.Options.Destination as RadTreeViewItem;
+			if (e.Options.Destination != this && target?.ParentTreeView != this && !this.IsPreviewHandled(target))
+			{
+				this.Remove((IList)e.Options.Payload);
+			}
+		}
+
+		private bool IsPreviewHandled(RadTreeViewItem target)
+		{
+			var args = new RadTreeViewDragEndedEventArgs { TargetDropItem = target, DropPosition = target == null ? DropPosition.Inside : target.DropPosition };
+			this.PreviewDragEnded?.Invoke(this, args);
+			return args.Handled;
+		}
+
+		private void Remove(IList items)
+		{
+			foreach (var item in items)
+			{
+				this.Children(this.ParentOf(item, this)).Remove(item);
+			}
 		}
 
 		// The tree stands for the parent of its roots.
