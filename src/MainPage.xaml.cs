@@ -232,10 +232,11 @@ namespace TreeViewDragDropImprovements
 
 		private void DropInsidePreview(object sender, RadTreeViewDragEndedEventArgs e)
 		{
-			// A drop on empty tree space is not inside any item, so it is ignored.
+			// A drop on empty tree space goes inside the last root, as the drag cue shows.
 			if (e.TargetDropItem == null)
 			{
-				e.Handled = true;
+				var treeView = sender as RadTreeView;
+				e.TargetDropItem = treeView.ItemContainerGenerator.ContainerFromIndex(treeView.Items.Count - 1) as RadTreeViewItem;
 			}
 			else if (e.DropPosition != DropPosition.Inside
 				&& e.TargetDropItem.ParentTreeView == sender)

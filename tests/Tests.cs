@@ -146,9 +146,10 @@ public class Tests
 		var screen = this.Run("tab 7", "drag leftTreeView: Left Item 1 -> leftTreeView: Left Item 3 before");
 		Assert.EndsWith("Cue: IsDropPossible=True, DragActionContent=Drop in\n", screen);
 		Assert.Equal("Left Item 1", this.Added("leftTreeView", 1));
-		this.Run("drag leftTreeView: Left Item 2 -> leftTreeView: Left Item 2's 1 after", "drag leftTreeView: Left Item 4 -> leftTreeView");
-		Assert.Equal("Left Item 2, Left Item 3, Left Item 4, Left Item 5", this.Roots("leftTreeView"));
+		// A drop on empty space goes inside the last root, as the cue shows.
+		this.Run("drag leftTreeView: Left Item 2 -> leftTreeView: Left Item 2's 1 after", "drag rightTreeView: Right Item 1 -> leftTreeView");
 		Assert.Equal("", this.Added("leftTreeView", 0));
+		Assert.Equal("Right Item 1", this.Added("leftTreeView", 3));
 	}
 
 	[Fact]

@@ -142,7 +142,7 @@ namespace Telerik.Windows.Controls
 			{
 				((TreeViewDragCue)options.DragCue).IsDropPossible = options.Status == DragStatus.DropPossible;
 			}
-			else if (!this.IsPreviewHandled(target))
+			else if (!this.IsPreviewHandled(ref target) && target?.IsDropPossible((IList)options.Payload) != false)
 			{
 				var payload = (IList)options.Payload;
 				if ((options.Source as RadTreeViewItem)?.ParentTreeView == this)
@@ -165,16 +165,18 @@ namespace Telerik.Windows.Controls
 		private void OnDragInfo(object sender, DragDropEventArgs e)
 		{
 			var target = e.Options.Destination as RadTreeViewItem;
-			if (e.Options.Destination != this && target?.ParentTreeView != this && !this.IsPreviewHandled(target))
+			if (e.Options.Destination != this && target?.ParentTreeView != this && !this.IsPreviewHandled(ref target))
 			{
 				this.Remove((IList)e.Options.Payload);
 			}
 		}
 
-		private bool IsPreviewHandled(RadTreeViewItem target)
+		// A handler may point the drop at another item, which must not be one of those dropped.
+		private bool IsPreviewHandled(ref RadTreeViewItem target)
 		{
 			var args = new RadTreeViewDragEndedEventArgs { TargetDropItem = target, DropPosition = target == null ? DropPosition.Inside : target.DropPosition };
 			this.PreviewDragEnded?.Invoke(this, args);
+			target = args.TargetDropItem;
 			return args.Handled;
 		}
 
