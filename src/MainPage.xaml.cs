@@ -220,7 +220,6 @@ namespace TreeViewDragDropImprovements
 		private void OnLeftTreeViewDropQuery(object sender, DragDropQueryEventArgs e)
 		{
 			var treeViewItem = e.Options.Destination as RadTreeViewItem;
-			var cue = e.Options.DragCue as TreeViewDragCue;
 			if (e.Options.Destination is RadTreeView ||
 				(treeViewItem.Level == 0 && treeViewItem.DropPosition != DropPosition.Inside))
 			{
